@@ -137,8 +137,10 @@ namespace LANREVO {
         public bool HitCreature(Entity enemy, Vector3 hitDirection) {
             if (enemy != null) {
                 if (!enemy.IsDead) {
-                    player.attackEntity(0, 0, 0, enemy);
+                    // The damage is written before the strike, since a strike can raise the
+                    // striker's level.
                     scene.Text.WriteLine("You hit {0} for {1} damage!", Color.CornflowerBlue, enemy.character.Name, player.Level);
+                    player.attackEntity(0, 0, 0, enemy);
                 }
                 // This is checked again after the attack, so a creature killed by this hit is
                 // removed at once and does not strike back.
@@ -156,12 +158,12 @@ namespace LANREVO {
                         scene.Text.WriteLine("You win the battle!", Color.Chocolate);
                 }
                 else {
-                    enemy.attackEntity(0, 0, 0, player);
-
                     if (randomizer.Next(2) == 0)
                         scene.Text.WriteLine("{0} hits you with {1} for {2} damage!", Color.Indigo, enemy.character.Name, enemy.character.Attack1, enemy.Level);
                     else
                         scene.Text.WriteLine("{0} hits you with {1} for {2} damage!", Color.Indigo, enemy.character.Name, enemy.character.Attack2, enemy.Level);
+
+                    enemy.attackEntity(0, 0, 0, player);
 
                     if (player.IsDead)
                         scene.Text.WriteLine("Game Over...", Color.Red);
@@ -240,7 +242,16 @@ namespace LANREVO {
         public bool GenerateTeammate(string hashCode)
         {
             DirectoryInfo di = new DirectoryInfo("../characters");
-            di.GetFiles("*.wtf");
+            FileInfo[] filez = di.GetFiles("*.wtf");
+            // The hash's first byte picks the character file, so the same file always gives the
+            // same teammate. The teammate is made the way LoadLevel makes a creature.
+            Character c = Character.Deserialize(filez[Convert.ToByte(hashCode.Substring(0, 2), 16) % filez.Length].FullName);
+            Orb[] orbs = { new Orb(1, 0, Elements.Fart, 0), new Orb(1, 0, Elements.Fart, 0) };
+            int[] hitpoints = { 100, 200 };
+            Entity teammate = new Entity(c.HP, c.HP, hitpoints, orbs, c.Level, 0);
+            teammate.character = c;
+            teamParty.Add(teammate);
+            scene.Text.WriteLine("{0} joins your team!", Color.SeaGreen, c.Name);
             return true;
         }
 

@@ -68,6 +68,8 @@ namespace LANREVO
         private Timer timerRender;
         private MenuStrip menuStrip1;
         private ToolStripMenuItem fileToolStripMenuItem;
+        private ToolStripMenuItem loadGameToolStripMenuItem;
+        private ToolStripMenuItem playSongToolStripMenuItem;
         private ToolStripMenuItem exitToolStripMenuItem;
         private ToolStripMenuItem aboutToolStripMenuItem;
         private ToolStripMenuItem aboutToolStripMenuItem1;
@@ -108,6 +110,8 @@ namespace LANREVO
             this.timerRender = new System.Windows.Forms.Timer(this.components);
             this.menuStrip1 = new System.Windows.Forms.MenuStrip();
             this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.loadGameToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.playSongToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.exitToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.levelsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.lawlcatsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -148,10 +152,26 @@ namespace LANREVO
             // fileToolStripMenuItem
             // 
             this.fileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.loadGameToolStripMenuItem,
+            this.playSongToolStripMenuItem,
             this.exitToolStripMenuItem});
             this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
             this.fileToolStripMenuItem.Size = new System.Drawing.Size(37, 20);
             this.fileToolStripMenuItem.Text = "File";
+            // 
+            // loadGameToolStripMenuItem
+            // 
+            this.loadGameToolStripMenuItem.Name = "loadGameToolStripMenuItem";
+            this.loadGameToolStripMenuItem.Size = new System.Drawing.Size(134, 22);
+            this.loadGameToolStripMenuItem.Text = "Load Game";
+            this.loadGameToolStripMenuItem.Click += new System.EventHandler(this.loadGameToolStripMenuItem_Click);
+            // 
+            // playSongToolStripMenuItem
+            // 
+            this.playSongToolStripMenuItem.Name = "playSongToolStripMenuItem";
+            this.playSongToolStripMenuItem.Size = new System.Drawing.Size(134, 22);
+            this.playSongToolStripMenuItem.Text = "Play Song";
+            this.playSongToolStripMenuItem.Click += new System.EventHandler(this.playSongToolStripMenuItem_Click);
             // 
             // exitToolStripMenuItem
             // 
@@ -706,6 +726,7 @@ namespace LANREVO
                 // tick still advances the scene by 0.03 s.
                 float elapsedTime = timerRender.Interval / 1000.0f;
                 scene.Update(elapsedTime);
+                Music.Update();
 
                 //update the game manager
                 gameMgr.Update(playerPosition, elapsedTime);
@@ -754,7 +775,7 @@ namespace LANREVO
                 {
                     // A full life gives a width of 2, and 50 of a MaxLife of 100 gives 1. Zero or
                     // negative life is clamped to width 0 below.
-                    pBillboardLifebar.Width = (2 * gameMgr.Player.Life) / gameMgr.Player.MaxLife;
+                    pBillboardLifebar.Width = (2f * gameMgr.Player.Life) / gameMgr.Player.MaxLife;
                 }
                 else
                 {

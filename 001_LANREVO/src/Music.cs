@@ -129,7 +129,7 @@ namespace LANREVO
             }
             // Reads the state back from FMOD, so the value is what the channel actually holds
             // after the toggle.
-            return !Paused;
+            return Paused;
         }
 
         public void Release()

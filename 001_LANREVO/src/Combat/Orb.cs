@@ -4,6 +4,8 @@ using LANREVO.Scene;
 
 namespace LANREVO.Combat
 {
+    public delegate bool attackPtr(int apple, Entity target, Entity parent);
+
     public class Orb
     {        
         /* Level variables that control effects */

@@ -3,7 +3,7 @@ namespace LANREVO.Combat
     /// <summary>
     /// The values are 0, 1 and 2 in declaration order, so reordering changes any stored integer.
     /// </summary>
-    enum Elements
+    public enum Elements
     {
         Fart,
         Cheese,

@@ -2,8 +2,6 @@ using System;
 
 namespace LANREVO.Combat
 {
-    public delegate bool attackPtr(int apple, Entity target, Entity parent);
-
 public class Orb
 {
 	const int MAXLEVEL = 10; //Max level of any orb.
