@@ -60,7 +60,8 @@ namespace LANREVO.Tests
 
         public static GameManager Manager(Window game) { return Get<GameManager>(game, "gameMgr"); }
         public static Scene.SceneManager Scene(Window game) { return Get<Scene.SceneManager>(game, "scene"); }
-        public static Entity[] Enemies(Window game) { return Get<Entity[]>(Manager(game), "enemyArray"); }
+        public static Entity[] Enemies(GameManager manager) { return Get<Entity[]>(manager, "enemyArray"); }
+        public static Entity[] Enemies(Window game) { return Enemies(Manager(game)); }
         public static ToolStripMenuItem Item(Window game, string field) { return Get<ToolStripMenuItem>(game, field); }
 
         public static List<string> Lines(Scene.SceneManager scene)

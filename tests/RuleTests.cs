@@ -279,16 +279,11 @@ namespace LANREVO.Tests
             return manager;
         }
 
-        static Entity[] Enemies(GameManager manager)
-        {
-            return Game.Get<Entity[]>(manager, "enemyArray");
-        }
-
         [Fact]
         public void PushCreaturesPushesAndHitsAnOverlappingCreatureOnly()
         {
             GameManager manager = Level(Make.Scene());
-            Entity[] enemies = Enemies(manager);
+            Entity[] enemies = Game.Enemies(manager);
             foreach (Entity enemy in enemies)
                 enemy.billboard.Position = new Vector3(100, 0, 1);
             enemies[0].billboard.Position = new Vector3(0.8f, 0, 1);
@@ -306,7 +301,7 @@ namespace LANREVO.Tests
         {
             SceneManager scene = Make.Scene();
             GameManager manager = Level(scene);
-            Entity enemy = Enemies(manager)[0];
+            Entity enemy = Game.Enemies(manager)[0];
             int level = enemy.Level;
             manager.Player.Life = level;
 
