@@ -95,6 +95,31 @@ namespace LANREVO.Tests
         }
 
         [Fact]
+        public void OnlyALeftClickOnACreatureStrikesIt()
+        {
+            Window game = Game.Start();
+            Isolate(game, 0, 0, 0);
+            Func<int> hits = () => Game.Lines(Game.Scene(game)).Count(l => l.StartsWith("You hit"));
+
+            Game.LeftClick(game);
+            Game.Tick(game, 1);
+            Game.LeftClick(game, -150, 0);
+            Game.Tick(game, 20);
+            Assert.Equal(0, hits());
+
+            Vector3 ahead = Game.Scene(game).SceneCamera.Target;
+            Isolate(game, 0, ahead.X, ahead.Y);
+            Game.LeftClick(game);
+            Game.Tick(game, 20);
+            int struck = hits();
+            Assert.NotEqual(0, struck);
+            Game.Mouse(game, "OnMouseDown", MouseButtons.Middle, 100, 100);
+            Game.Mouse(game, "OnMouseUp", MouseButtons.Middle, 100, 100);
+            Game.Tick(game, 20);
+            Assert.Equal(struck, hits());
+        }
+
+        [Fact]
         public void RightClickHealsAndTheLifeBarFollows()
         {
             Window game = Game.Start();
@@ -148,6 +173,22 @@ namespace LANREVO.Tests
         }
 
         [Fact]
+        public void FullScreenAndBackKeepsAResizedWindowsSize()
+        {
+            Window game = Game.Start();
+            int changes = 0;
+            game.SizeChanged += (s, e) => changes++;
+            ((Form)game).ClientSize = new System.Drawing.Size(800, 600);
+            Assert.NotEqual(0, changes);
+            Assert.Equal(new System.Drawing.Size(800, 600), game.ClientSize);
+
+            Game.Key(game, Keys.F5);
+            Game.Key(game, Keys.F5);
+            Assert.Equal(new System.Drawing.Size(800, 600), game.ClientSize);
+            Assert.Equal(new System.Drawing.Size(800, 600), ((Form)game).ClientSize);
+        }
+
+        [Fact]
         public void CreatePotionMakesATeammateFromTheFilesHash()
         {
             Window game = Game.Start();
@@ -171,9 +212,12 @@ namespace LANREVO.Tests
             Assert.Equal(new[] { "Load Game", "Play Song", "Exit" }, Game.Item(game, "fileToolStripMenuItem").DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
             Game.Item(game, "natureToolStripMenuItem").PerformClick();
             string save = Path.GetTempFileName();
+            Scene.Billboard stand = Game.Get<Scene.Billboard>(game, "pBillboardStand"), lifeBar = Game.Get<Scene.Billboard>(game, "pBillboardLifebar");
 
             Game.Answering(save, () => Game.Item(game, "loadGameToolStripMenuItem").PerformClick());
             Assert.All(Game.Enemies(game), e => Assert.Contains(e.character.Name, new[] { "Lawlcat", "Ceiling Cat" }));
+            Assert.Null(Game.Scene(game).GetBillboard(stand.ID));
+            Assert.Null(Game.Scene(game).GetBillboard(lifeBar.ID));
 
             Game.Item(game, "playSongToolStripMenuItem").PerformClick();
         }

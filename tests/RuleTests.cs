@@ -37,6 +37,10 @@ namespace LANREVO.Tests
             Assert.Equal(99, enemy.Life);
             Assert.Equal(97, player.Life);
             Assert.False(combat.EndOfBattle);
+
+            player.Life = 50;
+            combat.runCombat(1);
+            Assert.InRange(player.Life, 50 + 1 - 3, 50 + 6 - 3);
         }
 
         [Fact]
@@ -93,6 +97,8 @@ namespace LANREVO.Tests
 
             striker.gainXp(7);
             Assert.Equal(4, striker.Level);
+            striker.gainXp(16);
+            Assert.Equal(5, striker.Level);
         }
     }
 
@@ -105,6 +111,16 @@ namespace LANREVO.Tests
             Assert.Throws<Exception>(() => new Orb(11, 0, Elements.Fart, 0));
             Assert.Throws<Exception>(() => new Orb(2, 5, Elements.Fart, 0));
             Assert.Throws<Exception>(() => new Orb(2, -1, Elements.Fart, 0));
+        }
+
+        [Fact]
+        public void AnOrbGainsNoLevelPastTheMaximum()
+        {
+            Orb orb = new Orb(10, 0, Elements.Fart, 0);
+            orb.gainXp(100);
+            Entity target = Make.Entity(100, 1);
+            orb.attackEntity(0, target, 0, Make.Entity(100, 1));
+            Assert.Equal(100 - 5 * (10 + 1), target.Life);
         }
 
         [Fact]
@@ -228,6 +244,15 @@ namespace LANREVO.Tests
             Near(new Vector3(-20, 0, 1), camera.Position);
             Assert.Equal(20, camera.Radius, 3);
         }
+
+        [Fact]
+        public void SettingTheTargetOfACameraBuiltFromThreeVectorsKeepsItsAxes()
+        {
+            Camera camera = new Camera(new Vector3(0, 0, -10), new Vector3(0, 0, 0), new Vector3(0, 1, 0));
+            camera.Target = new Vector3(0, 0, 5);
+            Near(new Vector3(1, 0, 0), camera.Right);
+            Near(new Vector3(0, 1, 0), camera.Up);
+        }
     }
 
     public class SceneManagerTests
@@ -294,6 +319,21 @@ namespace LANREVO.Tests
             Assert.Equal(enemies[0].character.HP - 1, enemies[0].Life);
             Assert.All(enemies.Skip(1), e => Assert.Equal(e.character.HP, e.Life));
             Assert.All(enemies.Skip(1), e => Assert.Equal(0, e.movement.X));
+        }
+
+        [Fact]
+        public void AnUnreadableCreatureFileIsSkipped()
+        {
+            string root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(root, "bin"));
+            Directory.CreateDirectory(Path.Combine(root, "levels", "broken"));
+            File.WriteAllText(Path.Combine(root, "levels", "broken", "bad.wtf"), "<Character Name=");
+            File.WriteAllText(Path.Combine(root, "levels", "broken", "good.wtf"), "<Character Name=\"Spork\" />");
+            Directory.SetCurrentDirectory(Path.Combine(root, "bin"));
+
+            GameManager manager = new GameManager(Make.Scene());
+            Assert.Equal(new[] { "Spork" }, manager.Levels.Single().Creatures.Select(c => c.Name));
+            Game.InBin();
         }
 
         [Fact]

@@ -70,6 +70,9 @@ namespace LANREVO {
                 FileInfo[] filez = d.GetFiles("*.wtf");
                 foreach (FileInfo f in filez) {
                     Character c = Character.Deserialize(f.FullName);
+                    // A file that cannot be read as a Character is skipped.
+                    if (c == null)
+                        continue;
                     lvl.Creatures.Add(c);
                     // The texture index is stored at the same position as its creature. If the
                     // image is missing, it is -1.
@@ -246,6 +249,8 @@ namespace LANREVO {
             // The hash's first byte picks the character file, so the same file always gives the
             // same teammate. The teammate is made the way LoadLevel makes a creature.
             Character c = Character.Deserialize(filez[Convert.ToByte(hashCode.Substring(0, 2), 16) % filez.Length].FullName);
+            if (c == null)
+                return false;
             Orb[] orbs = { new Orb(1, 0, Elements.Fart, 0), new Orb(1, 0, Elements.Fart, 0) };
             int[] hitpoints = { 100, 200 };
             Entity teammate = new Entity(c.HP, c.HP, hitpoints, orbs, c.Level, 0);
@@ -256,9 +261,9 @@ namespace LANREVO {
         }
 
         public void Update(Vector3 playerPos, float timeDiff) {
-            // Next(7) gives 0 to 6, so each step adds -3.5 to 2.5 to each axis.
+            // Next(7) gives 0 to 6, so each step adds -3 to 3 to each axis.
             int range = 7;
-            float gen = range / 2f;
+            float gen = (range - 1) / 2f;
             if (enemyArray != null) {
                 foreach (Entity enemy in enemyArray) {
                     if (!enemy.IsDead)

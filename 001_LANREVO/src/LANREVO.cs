@@ -347,6 +347,10 @@ namespace LANREVO
 
             // Reset everything (for loading)
             billboardReference = new System.Collections.Generic.Dictionary<string, int>();
+            // A load first removes the player's billboards and life bar from the last setup.
+            scene.RemoveBillboard(playerStandBillboard);
+            scene.RemoveBillboard(playerBillboard);
+            scene.RemoveBillboard(lifeBarBillboard);
 
             //Declare our player's position
             playerPosition = new Vector3(-3.0f, -3.0f, 1.0f);
@@ -487,6 +491,12 @@ namespace LANREVO
             prevMouseX = e.X;
             prevMouseY = e.Y;
 
+            // A middle press only turns the camera; it neither heals nor walks.
+            if (e.Button == MouseButtons.Middle)
+            {
+                return;
+            }
+
             // A right click only heals and never starts a walk.
             if (e.Button == MouseButtons.Right)
             {
@@ -519,6 +529,8 @@ namespace LANREVO
                 playerMoveVec.Normalize();
                 pBillboardAttack.Hidden = false;
                 pBillboardStand.Hidden = true;
+                // A walk to open ground strikes nothing, even if it cuts short a walk to a creature.
+                enemyBillboard = null;
             }            
         }
 

@@ -31,6 +31,10 @@ namespace LANREVO
                 throw new Exception("Older version of FMOD is being used");
             }
 
+            // 1440 samples times 4 buffers is 5760 samples of mixer latency. FMOD takes this only
+            // before init.
+            system.setDSPBufferSize(1440, 4);
+
             // At most maxChannels sounds (8) can play at the same time.
             result = system.init(maxChannels, FMOD.INITFLAG.NORMAL, (IntPtr)null);
             if (result != FMOD.RESULT.OK)
@@ -40,8 +44,6 @@ namespace LANREVO
 
             //set buffer sizes for streamed audio
             system.setStreamBufferSize(32768, FMOD.TIMEUNIT.RAWBYTES);
-            // 1440 samples times 4 buffers is 5760 samples of mixer latency.
-            system.setDSPBufferSize(1440, 4);
         }
 
         /// <summary>
@@ -88,13 +90,11 @@ namespace LANREVO
             FMOD.RESULT result;
 
             result = system.playSound(FMOD.CHANNELINDEX.FREE, sound, false, ref channel);
-            // The volume is set before the playSound result is checked, so a failed play can fail
-            // here first on an unusable channel.
-            channel.setVolume(volume);
             if (result != FMOD.RESULT.OK)
             {
                 throw new Exception("Error playing music");
             }
+            channel.setVolume(volume);
         }
 
         public bool Paused
@@ -178,8 +178,8 @@ namespace LANREVO
         }
 
         /// <summary>
-        /// Releases the shared system for every Music instance; Update is still safe afterwards
-        /// only because it checks for null, and the field is never cleared here.
+        /// Releases the shared system for every Music instance and clears the field, so Update
+        /// afterwards does nothing.
         /// </summary>
         public static void Close()
         {
@@ -187,6 +187,7 @@ namespace LANREVO
             {
                 system.close();
                 system.release();
+                system = null;
             }
         }
     }

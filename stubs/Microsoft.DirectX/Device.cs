@@ -20,7 +20,7 @@ namespace Microsoft.DirectX.Direct3D
     [Flags]
     public enum VertexFormats { Position = 1, Diffuse = 2, Texture1 = 4 }
     public enum Usage { Dynamic }
-    public enum Pool { Default }
+    public enum Pool { Managed }
     public enum Filter { None }
 
     public class PresentParameters
@@ -84,7 +84,7 @@ namespace Microsoft.DirectX.Direct3D
         }
     }
 
-    public class Device
+    public class Device : IDisposable
     {
         private RenderStateManager renderState = new RenderStateManager();
         private Transforms transform = new Transforms();
@@ -109,5 +109,6 @@ namespace Microsoft.DirectX.Direct3D
         public void Present() { }
         public void SetTexture(int stage, Texture texture) { }
         public void DrawUserPrimitives(PrimitiveType primitiveType, int primitiveCount, object vertexStreamZeroData) { }
+        public void Dispose() { }
     }
 }

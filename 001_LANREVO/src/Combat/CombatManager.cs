@@ -56,7 +56,7 @@ namespace LANREVO.Combat
                 enemyTarget = player;
             }
 
-            int playerDiceRoll = 0;
+            int playerDiceRoll = new System.Random().Next(1, 7);
             player.attackEntity(apple, orb, playerDiceRoll, enemyTarget);
             clean();
 

@@ -85,8 +85,8 @@ namespace LANREVO.Combat
             xp += gained;
             if (xp >= (level * level))
             {
-                level++;
                 xp -= (level * level);
+                level++;
                 Console.WriteLine("The character gained a level");
             }
         }

@@ -43,8 +43,8 @@ namespace LANREVO.Combat
         {
             xp += gained;
             // A level needs level squared xp; for example, level 3 needs 9. The leftover carries
-            // over, and at most one level is gained per call. MAXLEVEL is not checked here.
-            if (xp >= (level * level))
+            // over, at most one level is gained per call, and no level past MAXLEVEL.
+            if (xp >= (level * level) && level < MAXLEVEL)
             {
                 xp -= level * level;
                 level++;

@@ -194,14 +194,14 @@ namespace LANREVO.Data
 			try
 			{
 				XmlSerializer serializer = new XmlSerializer(typeof(Character));
-				TextWriter writer = new StreamWriter(filename);
-				// Serializes to the StreamWriter's default encoding; name and level through AI
-				// type become attributes on the Character root, and files and attacks become child
-				// elements.
-				serializer.Serialize(writer, character);
-				// Close is skipped if Serialize throws, so the file handle stays open until the
-				// writer is finalized and a retry on the same path can fail.
-				writer.Close();
+				// The writer is closed even if Serialize throws.
+				using (TextWriter writer = new StreamWriter(filename))
+				{
+					// Serializes to the StreamWriter's default encoding; name and level through AI
+					// type become attributes on the Character root, and files and attacks become
+					// child elements.
+					serializer.Serialize(writer, character);
+				}
 				return true;
 			}
 			catch (Exception)
@@ -222,12 +222,13 @@ namespace LANREVO.Data
 			try
 			{
                 XmlSerializer serializer = new XmlSerializer(typeof(Character));
-                TextReader reader = new StreamReader(filename);
-				// The serializer runs the parameterless constructor first, so any attribute or
-				// element absent from the file keeps its default from there.
-				Character c = (Character)serializer.Deserialize(reader);
-				reader.Close();
-				return c;
+                using (TextReader reader = new StreamReader(filename))
+                {
+					// The serializer runs the parameterless constructor first, so any attribute or
+					// element absent from the file keeps its default from there.
+					Character c = (Character)serializer.Deserialize(reader);
+					return c;
+                }
 			}
 			catch (Exception)
 			{

@@ -147,8 +147,9 @@ namespace LANREVO.Scene
 				m_TextureHeights.Add(ii.Height);
                 // Width and height 0 take the size from the file. Pixels matching TransparentColor
                 // become fully transparent. The key is read at load time, so changing
-                // TransparentColor later only affects textures loaded after the change.
-                m_Textures.Add(TextureLoader.FromFile(m_Device, filename, 0, 0, 0, Usage.Dynamic, Format.Unknown, Pool.Default, Filter.None, Filter.None, this.TransparentColor.ToArgb()));
+                // TransparentColor later only affects textures loaded after the change. The managed
+                // pool keeps a copy, so the textures outlive a reset of the device.
+                m_Textures.Add(TextureLoader.FromFile(m_Device, filename, 0, 0, 0, 0, Format.Unknown, Pool.Managed, Filter.None, Filter.None, this.TransparentColor.ToArgb()));
                 // The returned index addresses m_Textures, m_TextureWidths and m_TextureHeights
                 // alike, so the three lists must always grow together. A missing file gives -1 and
                 // adds to none of them.
@@ -373,7 +374,11 @@ namespace LANREVO.Scene
 
             // render font
             if (!m_FontManager.RenderText())
+            {
+                // The scene is still ended, so the next frame can begin one.
+                m_Device.EndScene();
                 return false;
+            }
 
             // end the scene since we are done drawing        
             m_Device.EndScene();

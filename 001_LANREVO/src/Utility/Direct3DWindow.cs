@@ -12,6 +12,7 @@ namespace LANREVO.Utility
         private Size        m_Size      = new Size(640, 480);
         private bool        m_CursorShow = true;
         private string      m_ApplicationName = "";
+        private static bool m_CursorShown = true;
 
         private Format      m_Format;
         private PresentParameters m_PresentParams;
@@ -143,6 +144,12 @@ namespace LANREVO.Utility
         /// </summary>
         private static void SetCursorShow(bool cursorShow)
         {            
+            // Show and Hide move a display counter, so each is called only when the state changes.
+            if (cursorShow == m_CursorShown)
+            {
+                return;
+            }
+            m_CursorShown = cursorShow;
             if (cursorShow)
             {
                 System.Windows.Forms.Cursor.Show();
@@ -214,8 +221,21 @@ namespace LANREVO.Utility
         {
             if (m_Fullscreen == false)
             {
-                m_Size = Size;
+                m_Size = base.ClientSize;
             }
+            base.OnSizeChanged(e);
+        }
+
+        /// <summary>
+        /// The device is released with the window.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_Device != null)
+            {
+                m_Device.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         /// <summary>

@@ -96,8 +96,9 @@ namespace LANREVO.Combat
                 if (enemies[i].IsDead)
                 {
                     for (int j = i; j < numen - 1; j++)
-                        enemies[i] = enemies[i + 1];
+                        enemies[j] = enemies[j + 1];
                     numen--;
+                    i--;
                 }
                 else
                     victory = false; 

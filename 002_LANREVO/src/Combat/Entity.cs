@@ -79,12 +79,11 @@ namespace LANREVO.Combat
 		{
 			xp=xp+gained;
 			// Gains at most one level per call. For example, with level 3, xp 8 and a gain of 2,
-			// xp reaches 10 ≥ 9, the level becomes 4 and xp becomes 10-16 = -6, because the new
-			// level is subtracted.
+			// xp reaches 10 ≥ 9, xp becomes 10-9 = 1 and the level becomes 4.
 			if(xp>=level*level)
 			{
-				level++;//increments by one no matter what
 				xp=xp-level*level;
+				level++;//increments by one no matter what
 				Console.WriteLine("The character gained a level");
 			}
 		}

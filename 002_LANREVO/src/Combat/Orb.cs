@@ -50,8 +50,8 @@ public class Orb
 		xp += gained;
 		
 		// At most one level is gained per call, and the remainder carries over. For example, level
-		// 3 with xp 8 gaining 2 gives xp 1 at level 4.
-		if(xp >= level * level)
+		// 3 with xp 8 gaining 2 gives xp 1 at level 4. No level is gained past MAXLEVEL.
+		if(xp >= level * level && level < MAXLEVEL)
 		{
 			xp -= level * level;
 			level++;

@@ -94,17 +94,18 @@ namespace LANREVO.Data
 		#endregion
 
 		/// <summary>
-		/// Any failure returns false, including a bad path or a serializer error. The writer stays
-		/// open if Serialize throws.
+		/// Any failure returns false, including a bad path or a serializer error. The writer is
+		/// closed even if Serialize throws.
 		/// </summary>
 		public static bool Serialize(Character character, string filename)
 		{
 			try
 			{
 				XmlSerializer xs = new XmlSerializer(typeof(Character));
-				TextWriter tw = new StreamWriter(filename);
-				xs.Serialize(tw, character);
-				tw.Close();
+				using (TextWriter tw = new StreamWriter(filename))
+				{
+					xs.Serialize(tw, character);
+				}
 				return true;
 			}
 			catch
@@ -122,10 +123,11 @@ namespace LANREVO.Data
 			try
 			{
 				XmlSerializer xs = new XmlSerializer(typeof(Character));
-				TextReader tr = new StreamReader(filename);
-				Character character = (Character)xs.Deserialize(tr);
-				tr.Close();
-				return character;
+				using (TextReader tr = new StreamReader(filename))
+				{
+					Character character = (Character)xs.Deserialize(tr);
+					return character;
+				}
 			}
 			catch
 			{

@@ -126,8 +126,10 @@ namespace LANREVO.Scene
 				m_Target = value;
 				m_ChaseTarget = value;
 
-				RecalculateUpVector();
+				// As in Direction, Right is rebuilt first from Up, so a zero Right cannot collapse
+				// the basis.
 				RecalculateRightVector();
+				RecalculateUpVector();
 			}
 		}	
 		public Vector3 ChaseTarget

@@ -226,9 +226,10 @@ namespace LANREVO.Scene
             {
                 // Width, height and mip levels of 0 take the file's own size and a full mip chain.
                 // Pixels matching TransparentColor become transparent black, which the alpha test
-                // and blending in DrawScene depend on.
+                // and blending in DrawScene depend on. The managed pool keeps a copy, so the
+                // textures outlive a reset of the device.
                 m_Textures.Add(TextureLoader.FromFile(m_Device, filename,
-                    0, 0, 0, Usage.Dynamic, Format.Unknown, Pool.Default,
+                    0, 0, 0, 0, Format.Unknown, Pool.Managed,
                     Filter.None, Filter.None, TransparentColor.ToArgb()));
                 // Textures are never removed, so this index stays valid for the life of the
                 // manager.

@@ -12,6 +12,7 @@ namespace LANREVO.Utility
 		private Size m_Size = new Size(640, 480);
 		private bool m_CursorShow = true;
 		private string m_ApplicationName = "";
+		private static bool m_CursorShown = true;
 		private Format m_Format;
 		
 		private PresentParameters m_PresentParams;
@@ -180,6 +181,10 @@ namespace LANREVO.Utility
 
 		private static void SetCursorShow(bool cursorShow)
 		{
+			// Show and Hide move a display counter, so each is called only when the state changes.
+			if(cursorShow == m_CursorShown)
+				return;
+			m_CursorShown = cursorShow;
 			if(cursorShow)
 			{
 				Cursor.Show();
@@ -246,10 +251,17 @@ namespace LANREVO.Utility
 		{
 			if(!m_Fullscreen)
 			{
-				// Records the outer Size, including borders, while ClientSize records the client
-				// area, so m_Size can hold either kind of value.
-				m_Size = this.Size;
+				// Records the client area, the same kind of value that ClientSize stores.
+				m_Size = base.ClientSize;
 			}
+			base.OnSizeChanged(e);
+		}
+		protected override void Dispose(bool disposing)
+		{
+			// The device is released with the window.
+			if(disposing && m_Device != null)
+				m_Device.Dispose();
+			base.Dispose(disposing);
 		}
 		protected void OnDeviceLost(object sender, EventArgs e)
 		{
