@@ -19,7 +19,7 @@ namespace Microsoft.DirectX.Direct3D
     public enum PrimitiveType { TriangleStrip }
     [Flags]
     public enum VertexFormats { Position = 1, Diffuse = 2, Texture1 = 4 }
-    public enum Usage { Dynamic }
+    public enum Usage { }
     public enum Pool { Managed }
     public enum Filter { None }
 
