@@ -35,8 +35,8 @@ namespace LANREVO {
 
             // The player's first orb damages and the second heals.
             Orb[] orbs = { new Orb(1, 0, Elements.Fart, 0), new Orb(1, 0, Elements.Fart, 1) };
-            int[] hitpoints = { 100, 200 };
-            player = new Entity(100, 100, hitpoints, orbs, 1, 0);
+            int[] apples = { 100, 200 };
+            player = new Entity(100, 100, apples, orbs, 1, 0);
             enemyArray = null;
             randomizer = new Random();
             Initialize();
@@ -67,8 +67,8 @@ namespace LANREVO {
             foreach (DirectoryInfo d in dirs) {
                 WTFLevel lvl = new WTFLevel();
                 lvl.Name = d.Name;
-                FileInfo[] filez = d.GetFiles("*.wtf");
-                foreach (FileInfo f in filez) {
+                FileInfo[] files = d.GetFiles("*.wtf");
+                foreach (FileInfo f in files) {
                     Character c = Character.Deserialize(f.FullName);
                     // A file that cannot be read as a Character is skipped.
                     if (c == null)
@@ -105,14 +105,14 @@ namespace LANREVO {
                         for (int j = 0; j < 10; j++)
                         {
                             Orb[] orbs = { new Orb(1, 0, Elements.Fart, 0), new Orb(1, 0, Elements.Fart, 0) };
-                            int[] hitpoints = { 100, 200 };
+                            int[] apples = { 100, 200 };
                             // With N creature types, x lies in [-10N, 10N) in 0.1 steps and y in
                             // [-N, N). For example, N=3 gives x from -30 to 29.9 and y from -3 to
                             // 2.9.
                             float xc = randomizer.Next(-lvl.Creatures.Count * 100, lvl.Creatures.Count * 100) / 10f;
                             float yc = randomizer.Next(-lvl.Creatures.Count * 10, lvl.Creatures.Count * 10) / 10f;
                             Vector3 spawnPosition = new Vector3(xc, yc, 1);
-                            enemyArray[i * 10 + j] = new Entity(c.HP, c.HP, hitpoints, orbs, c.Level, 0);
+                            enemyArray[i * 10 + j] = new Entity(c.HP, c.HP, apples, orbs, c.Level, 0);
                             // Pixel size divided by 100 gives world size; a 200-pixel image is 2
                             // units wide.
                             int billboard = scene.AddBillboard(spawnPosition, scene.GetWidth(t) / 100f, scene.GetHeight(t) / 100f, t, Color.White, enemyArray[i * 10 + j]);
@@ -132,9 +132,9 @@ namespace LANREVO {
         }
 
         public void HealPlayer() {
-            int damage = 5;
-            player.attackEntity(0, 1, damage, player);
-            scene.Text.WriteLine("You heal for {0}", Color.Coral, damage);
+            int healing = 5;
+            player.attackEntity(0, 1, healing, player);
+            scene.Text.WriteLine("You heal for {0}", Color.Coral, healing);
         }
 
         public bool HitCreature(Entity enemy, Vector3 hitDirection) {
@@ -245,15 +245,15 @@ namespace LANREVO {
         public bool GenerateTeammate(string hashCode)
         {
             DirectoryInfo di = new DirectoryInfo("../characters");
-            FileInfo[] filez = di.GetFiles("*.wtf");
+            FileInfo[] files = di.GetFiles("*.wtf");
             // The hash's first byte picks the character file, so the same file always gives the
             // same teammate. The teammate is made the way LoadLevel makes a creature.
-            Character c = Character.Deserialize(filez[Convert.ToByte(hashCode.Substring(0, 2), 16) % filez.Length].FullName);
+            Character c = Character.Deserialize(files[Convert.ToByte(hashCode.Substring(0, 2), 16) % files.Length].FullName);
             if (c == null)
                 return false;
             Orb[] orbs = { new Orb(1, 0, Elements.Fart, 0), new Orb(1, 0, Elements.Fart, 0) };
-            int[] hitpoints = { 100, 200 };
-            Entity teammate = new Entity(c.HP, c.HP, hitpoints, orbs, c.Level, 0);
+            int[] apples = { 100, 200 };
+            Entity teammate = new Entity(c.HP, c.HP, apples, orbs, c.Level, 0);
             teammate.character = c;
             teamParty.Add(teammate);
             scene.Text.WriteLine("{0} joins your team!", Color.SeaGreen, c.Name);
@@ -263,13 +263,13 @@ namespace LANREVO {
         public void Update(Vector3 playerPos, float timeDiff) {
             // Next(7) gives 0 to 6, so each step adds -3 to 3 to each axis.
             int range = 7;
-            float gen = (range - 1) / 2f;
+            float offset = (range - 1) / 2f;
             if (enemyArray != null) {
                 foreach (Entity enemy in enemyArray) {
                     if (!enemy.IsDead)
                     {
-                        enemy.movement.X += (randomizer.Next(range) - gen);
-                        enemy.movement.Y += (randomizer.Next(range) - gen);
+                        enemy.movement.X += (randomizer.Next(range) - offset);
+                        enemy.movement.Y += (randomizer.Next(range) - offset);
                         // Movement of length 0.1 or less neither moves the sprite nor decays.
                         if (enemy.movement.Length() > .1f)
                         {

@@ -41,8 +41,8 @@ namespace LANREVO
         //Player textures, billboards and movement
         private int playerStandTexture;
         private int playerStandBillboard;
-        private int playerTexture;
-        private int playerBillboard;
+        private int playerAttackTexture;
+        private int playerAttackBillboard;
         private Vector3 playerPosition;
         private Vector3 playerMoveVec;
         private float playerHalfWidth;
@@ -66,13 +66,13 @@ namespace LANREVO
 
         private IContainer components;
         private Timer timerRender;
-        private MenuStrip menuStrip1;
+        private MenuStrip menuStrip;
         private ToolStripMenuItem fileToolStripMenuItem;
         private ToolStripMenuItem loadGameToolStripMenuItem;
         private ToolStripMenuItem playSongToolStripMenuItem;
         private ToolStripMenuItem exitToolStripMenuItem;
+        private ToolStripMenuItem helpToolStripMenuItem;
         private ToolStripMenuItem aboutToolStripMenuItem;
-        private ToolStripMenuItem aboutToolStripMenuItem1;
         private ToolStripMenuItem magicToolStripMenuItem;
         private ToolStripMenuItem createPotionFromFileToolStripMenuItem;
         private ToolStripMenuItem levelsToolStripMenuItem;
@@ -108,7 +108,7 @@ namespace LANREVO
         {
             this.components = new System.ComponentModel.Container();
             this.timerRender = new System.Windows.Forms.Timer(this.components);
-            this.menuStrip1 = new System.Windows.Forms.MenuStrip();
+            this.menuStrip = new System.Windows.Forms.MenuStrip();
             this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.loadGameToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.playSongToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -125,9 +125,9 @@ namespace LANREVO
             this.brightcoloursToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.magicToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.createPotionFromFileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.aboutToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
-            this.menuStrip1.SuspendLayout();
+            this.menuStrip.SuspendLayout();
             this.SuspendLayout();
             // 
             // timerRender
@@ -136,18 +136,18 @@ namespace LANREVO
             this.timerRender.Interval = 30;
             this.timerRender.Tick += new System.EventHandler(this.timerRender_Tick);
             // 
-            // menuStrip1
+            // menuStrip
             // 
-            this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.fileToolStripMenuItem,
             this.levelsToolStripMenuItem,
             this.magicToolStripMenuItem,
-            this.aboutToolStripMenuItem});
-            this.menuStrip1.Location = new System.Drawing.Point(0, 0);
-            this.menuStrip1.Name = "menuStrip1";
-            this.menuStrip1.Size = new System.Drawing.Size(640, 24);
-            this.menuStrip1.TabIndex = 0;
-            this.menuStrip1.Text = "menuStrip1";
+            this.helpToolStripMenuItem});
+            this.menuStrip.Location = new System.Drawing.Point(0, 0);
+            this.menuStrip.Name = "menuStrip";
+            this.menuStrip.Size = new System.Drawing.Size(640, 24);
+            this.menuStrip.TabIndex = 0;
+            this.menuStrip.Text = "menuStrip";
             // 
             // fileToolStripMenuItem
             // 
@@ -275,33 +275,33 @@ namespace LANREVO
             this.createPotionFromFileToolStripMenuItem.Text = "Create Potion";
             this.createPotionFromFileToolStripMenuItem.Click += new System.EventHandler(this.createPotionFromFileToolStripMenuItem_Click);
             // 
+            // helpToolStripMenuItem
+            // 
+            this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.aboutToolStripMenuItem});
+            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
+            this.helpToolStripMenuItem.Size = new System.Drawing.Size(44, 20);
+            this.helpToolStripMenuItem.Text = "Help";
+            // 
             // aboutToolStripMenuItem
             // 
-            this.aboutToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.aboutToolStripMenuItem1});
             this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
-            this.aboutToolStripMenuItem.Size = new System.Drawing.Size(44, 20);
-            this.aboutToolStripMenuItem.Text = "Help";
-            // 
-            // aboutToolStripMenuItem1
-            // 
-            this.aboutToolStripMenuItem1.Name = "aboutToolStripMenuItem1";
-            this.aboutToolStripMenuItem1.Size = new System.Drawing.Size(152, 22);
-            this.aboutToolStripMenuItem1.Text = "About";
-            this.aboutToolStripMenuItem1.Click += new System.EventHandler(this.aboutToolStripMenuItem1_Click);
+            this.aboutToolStripMenuItem.Size = new System.Drawing.Size(152, 22);
+            this.aboutToolStripMenuItem.Text = "About";
+            this.aboutToolStripMenuItem.Click += new System.EventHandler(this.aboutToolStripMenuItem_Click);
             // 
             // LANREVO
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(640, 480);
-            this.Controls.Add(this.menuStrip1);
+            this.Controls.Add(this.menuStrip);
             this.Location = new System.Drawing.Point(0, 0);
-            this.MainMenuStrip = this.menuStrip1;
+            this.MainMenuStrip = this.menuStrip;
             this.Name = "LANREVO";
             this.Text = "Form1";
-            this.menuStrip1.ResumeLayout(false);
-            this.menuStrip1.PerformLayout();
+            this.menuStrip.ResumeLayout(false);
+            this.menuStrip.PerformLayout();
             this.ResumeLayout(false);
             this.PerformLayout();
 
@@ -349,7 +349,7 @@ namespace LANREVO
             billboardReference = new System.Collections.Generic.Dictionary<string, int>();
             // A load first removes the player's billboards and life bar from the last setup.
             scene.RemoveBillboard(playerStandBillboard);
-            scene.RemoveBillboard(playerBillboard);
+            scene.RemoveBillboard(playerAttackBillboard);
             scene.RemoveBillboard(lifeBarBillboard);
 
             //Declare our player's position
@@ -362,18 +362,18 @@ namespace LANREVO
                     scene.GetHeight(playerStandTexture) / 100.0f, playerStandTexture, System.Drawing.Color.White, null);
 
             //Add the player attack pic to scene
-            playerBillboard =
-                scene.AddBillboard(playerPosition, scene.GetWidth(playerTexture) / 70.0f,
-                    scene.GetHeight(playerTexture) / 100.0f, playerTexture, System.Drawing.Color.White, null);
+            playerAttackBillboard =
+                scene.AddBillboard(playerPosition, scene.GetWidth(playerAttackTexture) / 70.0f,
+                    scene.GetHeight(playerAttackTexture) / 100.0f, playerAttackTexture, System.Drawing.Color.White, null);
                 
             pBillboardStand = scene.GetBillboard(playerStandBillboard); //Retrieve the character stand billboard
-            pBillboardAttack = scene.GetBillboard(playerBillboard); //Retrieve the character attack billboard
+            pBillboardAttack = scene.GetBillboard(playerAttackBillboard); //Retrieve the character attack billboard
 
             // These are half the attack billboard's size: width / 70 halved is / 140, and height /
             // 100 halved is / 200. A 140-pixel-wide texture gives a half-width of 1. The values
             // are passed to PushCreatures as the player's extent.
-            playerHalfWidth = scene.GetWidth(playerTexture) / 140.0f;
-            playerHalfHeight = scene.GetHeight(playerTexture) / 200.0f;
+            playerHalfWidth = scene.GetWidth(playerAttackTexture) / 140.0f;
+            playerHalfHeight = scene.GetHeight(playerAttackTexture) / 200.0f;
 
             // Only one of the two player sprites is visible at a time. OnMouseDown shows the
             // attack sprite and the render tick switches back on arrival.
@@ -409,7 +409,7 @@ namespace LANREVO
         private void LoadTextures()
         {
             playerStandTexture = scene.AddTexture("..\\textures\\gg2.png"); //Character standing texture
-            playerTexture = scene.AddTexture("..\\textures\\gg1.png"); //Character attack texture
+            playerAttackTexture = scene.AddTexture("..\\textures\\gg1.png"); //Character attack texture
 
             lifeBarTexture = scene.AddTexture("..\\textures\\lifeBar.dds"); //Lifebar texture
 
@@ -695,14 +695,14 @@ namespace LANREVO
 
         private void loadGameToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            OpenFileDialog openFileDialog1 = new OpenFileDialog();
+            OpenFileDialog openFileDialog = new OpenFileDialog();
 
-            openFileDialog1.Title = "LANREVO? Save File Open";
-            openFileDialog1.Filter = "Save File (*.xml)|*.xml|All files (*.*)|*.*";
-            openFileDialog1.FilterIndex = 1;
-            openFileDialog1.RestoreDirectory = true;
+            openFileDialog.Title = "LANREVO? Save File Open";
+            openFileDialog.Filter = "Save File (*.xml)|*.xml|All files (*.*)|*.*";
+            openFileDialog.FilterIndex = 1;
+            openFileDialog.RestoreDirectory = true;
 
-            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+            if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
                 try
                 {
@@ -800,16 +800,16 @@ namespace LANREVO
 
         private void createPotionFromFileToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            OpenFileDialog openFileDialog1 = new OpenFileDialog();
+            OpenFileDialog openFileDialog = new OpenFileDialog();
 
-            openFileDialog1.Title = "LANREVO? Create Potion From File";
-            openFileDialog1.Filter = "Magic files (*.*)|*.*";
-            openFileDialog1.FilterIndex = 1;
-            openFileDialog1.RestoreDirectory = true;
+            openFileDialog.Title = "LANREVO? Create Potion From File";
+            openFileDialog.Filter = "Magic files (*.*)|*.*";
+            openFileDialog.FilterIndex = 1;
+            openFileDialog.RestoreDirectory = true;
 
-            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+            if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
-                string hash = Hash.hashFile(openFileDialog1.FileName);
+                string hash = Hash.hashFile(openFileDialog.FileName);
                 MessageBox.Show("Hash String: " + hash, "Hash!");
                 gameMgr.GenerateTeammate(hash);
             }
@@ -866,7 +866,7 @@ namespace LANREVO
             gameMgr.LoadLevel("brightcolours");
         }
 
-        private void aboutToolStripMenuItem1_Click(object sender, EventArgs e)
+        private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
             MessageBox.Show("LANREVO? Team\n\nJordan Vale - Project Lead\nCasey Morrow - Lead Artist\nRiley Quinn - Artist\nMorgan Pike - Lead Programmer\nTaylor Reed - Programmer\nJamie Frost - Programmer\nAvery Stone - Writer\nSam Hollis - Musician", "Credits", MessageBoxButtons.OK);
         }

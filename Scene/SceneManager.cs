@@ -248,10 +248,10 @@ namespace LANREVO.Scene
         public Billboard Raycast(Vector3 rayDirection)
         {
             int c = m_Billboards.Count;
-            Vector3 uv = new Vector3(), uvt = new Vector3(), hit = new Vector3();
-            // rTraDist starts at -1, meaning no hit so far. closestTarget is only read after a hit
-            // has set it.
-            float trakt = 0, rTraDist = -1;
+            Vector3 u = new Vector3(), v = new Vector3(), hit = new Vector3();
+            // smallestDistance starts at -1, meaning no hit so far. closestTarget is only read after
+            // a hit has set it.
+            float distance = 0, smallestDistance = -1;
             int closestTarget = -1;
             for (int i = 0; i < c; i++)
             {
@@ -269,27 +269,27 @@ namespace LANREVO.Scene
                     rect[3] = m_Billboards[i].Position + ((m_Camera.Right) * w) + ((m_Camera.Up) * h);
                     // The rectangle is split into triangles (0,1,2) and (1,2,3), the same two
                     // triangles the strip draws. The second is tested only when the first misses.
-                    if (MathUtils.Intersection.RayTriangle(rect[0], rect[1], rect[2], m_Camera.Position, rayDirection, ref uv, ref uvt, ref trakt, ref hit))
+                    if (MathUtils.Intersection.RayTriangle(rect[0], rect[1], rect[2], m_Camera.Position, rayDirection, ref u, ref v, ref distance, ref hit))
                     {
-                        if (rTraDist < 0 || trakt < rTraDist)
+                        if (smallestDistance < 0 || distance < smallestDistance)
                         {
-                            rTraDist = trakt;
+                            smallestDistance = distance;
                             closestTarget = i;
                         }
                     }
-                    else if (MathUtils.Intersection.RayTriangle(rect[1], rect[2], rect[3], m_Camera.Position, rayDirection, ref uv, ref uvt, ref trakt, ref hit))
+                    else if (MathUtils.Intersection.RayTriangle(rect[1], rect[2], rect[3], m_Camera.Position, rayDirection, ref u, ref v, ref distance, ref hit))
                     {
-                        if (rTraDist < 0 || trakt < rTraDist)
+                        if (smallestDistance < 0 || distance < smallestDistance)
                         {
-                            rTraDist = trakt;
+                            smallestDistance = distance;
                             closestTarget = i;
                         }
                     }
                 }
             }
-            // Only a hit at a positive distance returns a billboard. With no hit, rTraDist is
-            // still -1 and null is returned.
-            if (rTraDist > 0) 
+            // Only a hit at a positive distance returns a billboard. With no hit, smallestDistance
+            // is still -1 and null is returned.
+            if (smallestDistance > 0) 
                 return m_Billboards[closestTarget];
             return null;
         }

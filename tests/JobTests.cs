@@ -32,7 +32,7 @@ namespace LANREVO.Tests
             Window game = Game.Start();
             Assert.Equal("Where To Find Magical Apple Tree Essences?", game.Text);
             Assert.Equal(new System.Drawing.Size(640, 480), game.ClientSize);
-            Assert.Equal(new[] { "File", "Levels", "Magic", "Help" }, Game.Get<MenuStrip>(game, "menuStrip1").Items.Cast<ToolStripItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "File", "Levels", "Magic", "Help" }, Game.Get<MenuStrip>(game, "menuStrip").Items.Cast<ToolStripItem>().Select(i => i.Text));
 
             Entity[] enemies = Game.Enemies(game);
             Assert.Equal(20, enemies.Length);
@@ -226,7 +226,7 @@ namespace LANREVO.Tests
         public void HelpAboutShowsTheCreditsAndExitCloses()
         {
             Window game = Game.Start();
-            Assert.Equal(new[] { "Credits" }, Game.Answering("", () => Game.Item(game, "aboutToolStripMenuItem1").PerformClick()));
+            Assert.Equal(new[] { "Credits" }, Game.Answering("", () => Game.Item(game, "aboutToolStripMenuItem").PerformClick()));
 
             Game.Item(game, "exitToolStripMenuItem").PerformClick();
             Assert.True(game.IsDisposed);

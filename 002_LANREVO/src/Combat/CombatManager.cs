@@ -7,7 +7,7 @@ namespace LANREVO.Combat
 		const int NUMAPPLETYPES = 2;
 		private Entity player;
 		private Entity[] enemies;
-		private int numen;
+		private int numEnemies;
 		private bool failure=false;
 		private bool victory=false;
 		public CombatManager()
@@ -35,37 +35,37 @@ namespace LANREVO.Combat
 		{
 			// A last Orb argument of 0 gives a damage attack and anything else gives a heal. The
 			// player gets one of each, and the enemy gets only damage.
-			Orb[] Applesplz = new Orb[NUMAPPLETYPES];
-			Applesplz[0]=new Orb(1, 0, 0,0);
-			Applesplz[1]=new Orb(1, 0, 0,1);
-			int[] xp = new int[NUMAPPLETYPES];
-            xp[0]=100;
-			xp[1]=200;
-            player = new Entity(100, 100, xp, Applesplz,1, 0);
-			Orb[] Applesenemy = new Orb[NUMAPPLETYPES];
-			Applesenemy[0]=new Orb(1, 0, 0,0);
-			Applesenemy[1]=new Orb(1, 0, 0,0);
-			int[] xpenemy = new int[NUMAPPLETYPES];
-            xpenemy[0]=100;
-			xpenemy[1]=200;
+			Orb[] playerOrbs = new Orb[NUMAPPLETYPES];
+			playerOrbs[0]=new Orb(1, 0, 0,0);
+			playerOrbs[1]=new Orb(1, 0, 0,1);
+			int[] playerApples = new int[NUMAPPLETYPES];
+            playerApples[0]=100;
+			playerApples[1]=200;
+            player = new Entity(100, 100, playerApples, playerOrbs,1, 0);
+			Orb[] enemyOrbs = new Orb[NUMAPPLETYPES];
+			enemyOrbs[0]=new Orb(1, 0, 0,0);
+			enemyOrbs[1]=new Orb(1, 0, 0,0);
+			int[] enemyApples = new int[NUMAPPLETYPES];
+            enemyApples[0]=100;
+			enemyApples[1]=200;
             
-			numen =1;
-			enemies = new Entity[numen];
-			enemies[0]= new Entity(100, 100, xpenemy, Applesenemy,1, 0);
+			numEnemies =1;
+			enemies = new Entity[numEnemies];
+			enemies[0]= new Entity(100, 100, enemyApples, enemyOrbs,1, 0);
 			return true;		
 		}
 
 		private void attackRound() // just shows how the attack should go.
 		{
 			Console.WriteLine("Which orb will you use:");
-			int applewhich = 0;
-			int attacktype = 0;
+			int apple = 0;
+			int orb = 0;
 			Entity target = enemies[0];
-            int whoknows = 0;
+            int attack = 0;
 			
-			player.attackEntity(applewhich, attacktype,whoknows, target);
+			player.attackEntity(apple, orb,attack, target);
 			clean();
-			for(int i=0;i<numen;i++)
+			for(int i=0;i<numEnemies;i++)
 			{
 			enemies[i].attackEntity(0,0,0,player);
 			clean();
@@ -75,13 +75,13 @@ namespace LANREVO.Combat
 		
 		/// <summary>
 		/// Victory is set only when no live enemy remains, so with zero enemies the fight counts as
-		/// won. numen shrinks each time a dead enemy is found.
+		/// won. numEnemies shrinks each time a dead enemy is found.
 		/// </summary>
 		private void clean() // checks for dead enemies and guys.
 		{
 		    victory = true;
 			Console.WriteLine("Monster life:");
-			for(int i = 0; i<numen;i++)
+			for(int i = 0; i<numEnemies;i++)
 			Console.WriteLine("Monster {0}: {1}",i, enemies[i].Life);
 
 			
@@ -91,13 +91,13 @@ namespace LANREVO.Combat
 			if(player.IsDead)
 			failure=true;
 			
-			for(int i=0;i<numen;i++)
+			for(int i=0;i<numEnemies;i++)
 			{
                 if (enemies[i].IsDead)
                 {
-                    for (int j = i; j < numen - 1; j++)
+                    for (int j = i; j < numEnemies - 1; j++)
                         enemies[j] = enemies[j + 1];
-                    numen--;
+                    numEnemies--;
                     i--;
                 }
                 else
