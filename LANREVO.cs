@@ -817,8 +817,7 @@ namespace LANREVO
 
         private void playSongToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Music tempMusicObj = new Music("..\\music\\battle2.mp3", true);
-            tempMusicObj.Play(1.0f);
+            new Music("..\\music\\battle2.mp3", true).Play(1.0f);
         }
 
         private void lawlcatsToolStripMenuItem_Click(object sender, EventArgs e)

@@ -14,7 +14,7 @@ namespace LANREVO
         /// Runs once, before the first use of Music; if any step throws, the type is unusable for
         /// the rest of the process.
         /// </summary>
-        static unsafe Music()
+        static Music()
         {
             FMOD.RESULT result = FMOD.Factory.System_Create(ref system);
             if (result != FMOD.RESULT.OK)
@@ -36,7 +36,7 @@ namespace LANREVO
             system.setDSPBufferSize(1440, 4);
 
             // At most maxChannels sounds (8) can play at the same time.
-            result = system.init(maxChannels, FMOD.INITFLAG.NORMAL, (IntPtr)null);
+            result = system.init(maxChannels, FMOD.INITFLAG.NORMAL, IntPtr.Zero);
             if (result != FMOD.RESULT.OK)
             {
                 throw new Exception("Could not initialize FMOD system");

@@ -226,8 +226,7 @@ namespace LANREVO.Data
                 {
 					// The serializer runs the parameterless constructor first, so any attribute or
 					// element absent from the file keeps its default from there.
-					Character c = (Character)serializer.Deserialize(reader);
-					return c;
+					return (Character)serializer.Deserialize(reader);
                 }
 			}
 			catch (Exception)

@@ -84,7 +84,7 @@ namespace LANREVO.Scene
         public FontManager(Device direct3d)
         {
             m_Device = direct3d;
-            m_FontDesc = new FontDescription();;
+            m_FontDesc = new FontDescription();
             m_FontDesc.FaceName         = "Arial";
             m_FontDesc.PitchAndFamily   = Microsoft.DirectX.Direct3D.PitchAndFamily.FixedPitch;
             m_FontDesc.Quality = FontQuality.ClearType;
@@ -103,7 +103,7 @@ namespace LANREVO.Scene
         public FontManager(Device direct3d, string facename, bool bold, bool italic, int size)
         {
             m_Device = direct3d;
-            m_FontDesc = new FontDescription(); ;
+            m_FontDesc = new FontDescription();
             m_FontDesc.FaceName = facename;
             m_FontDesc.PitchAndFamily = Microsoft.DirectX.Direct3D.PitchAndFamily.FixedPitch;
             m_FontDesc.Quality = FontQuality.ClearType;

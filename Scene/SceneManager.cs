@@ -121,7 +121,7 @@ namespace LANREVO.Scene
         public bool Wireframe
         {
             // True only in wireframe mode; any other fill mode reads as false.
-            get { return m_Device.RenderState.FillMode == FillMode.WireFrame ? true : false; }
+            get { return m_Device.RenderState.FillMode == FillMode.WireFrame; }
             set
             {
                 if (value) m_Device.RenderState.FillMode = FillMode.WireFrame;
@@ -333,9 +333,7 @@ namespace LANREVO.Scene
                 // Sort by distance (furthest -> closest)
                 m_Billboards.Sort((Billboard b1, Billboard b2) =>
                 {
-                    Vector3 d1 = b1.Position - m_Camera.Position;
-                    float a = d1.Length();
-                    return a.CompareTo((b2.Position - m_Camera.Position).Length());
+                    return (b1.Position - m_Camera.Position).Length().CompareTo((b2.Position - m_Camera.Position).Length());
                 });
                 m_Billboards.Reverse();
 

@@ -20,7 +20,7 @@ namespace LANREVO.Utility
 
         public Direct3DWindow()
         {
-            SetupWindow(m_Fullscreen, m_CursorShow, "", 640, 480);
+            SetupWindow(m_Fullscreen, m_CursorShow, m_ApplicationName, m_Size.Width, m_Size.Height);
             this.InitializeD3D();
 
             //ダイレクトデバイスイベント

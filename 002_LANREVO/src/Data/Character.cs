@@ -125,8 +125,7 @@ namespace LANREVO.Data
 				XmlSerializer xs = new XmlSerializer(typeof(Character));
 				using (TextReader tr = new StreamReader(filename))
 				{
-					Character character = (Character)xs.Deserialize(tr);
-					return character;
+					return (Character)xs.Deserialize(tr);
 				}
 			}
 			catch

@@ -186,7 +186,7 @@ namespace LANREVO.Scene
         {
             get
             {
-                return (m_Device.RenderState.FillMode == FillMode.WireFrame ? true : false);
+                return (m_Device.RenderState.FillMode == FillMode.WireFrame);
             }
             set
             {
@@ -429,13 +429,7 @@ namespace LANREVO.Scene
                 // billboards draw back to front. This reorders m_Billboards itself.
                 this.m_Billboards.Sort((Billboard b1, Billboard b2) =>
                 {
-                    Vector3 b1direction, b2direction;
-                    float b1length, b2length;
-                    b1direction = b1.Position - m_Camera.Position;
-                    b1length = b1direction.Length();
-                    b2direction = b2.Position - m_Camera.Position;
-                    b2length = b2direction.Length();
-                    return b1length.CompareTo(b2length);
+                    return (b1.Position - m_Camera.Position).Length().CompareTo((b2.Position - m_Camera.Position).Length());
                 });
 
                 this.m_Billboards.Reverse();

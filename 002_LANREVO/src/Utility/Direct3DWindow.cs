@@ -23,7 +23,7 @@ namespace LANREVO.Utility
 			// The constructor passes the field defaults here, so the window starts windowed with
 			// the cursor shown at 640x480 and an empty title.
 			this.SetupWindow(m_Fullscreen, m_CursorShow,
-				"", 640, 480);
+				m_ApplicationName, m_Size.Width, m_Size.Height);
 			// The device is created only after the window settings, because InitializeD3D reads
 			// m_Fullscreen and m_Size to fill the presentation parameters.
 			this.InitializeD3D();
